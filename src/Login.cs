@@ -80,11 +80,13 @@ internal static class Login
 
     [HarmonyPrefix]
     [HarmonyPatch(typeof(ServerListGui), nameof(ServerListGui.AddToRecentServersList))]
-    private static void ServerListGui_AddToRecentServersList(ref bool __runOriginal)
+    private static bool ServerListGui_AddToRecentServersList()
     {
         // Skips the original exactly once per queued join. For example, the flag is true, so the
-        // call is skipped and the flag becomes false, and later calls run normally.
-        __runOriginal = !_disableAddToRecentServersList;
+        // call is skipped and the flag becomes false, and later calls run normally. Harmony skips
+        // the original when a prefix returns false; a ref __runOriginal parameter fails to patch.
+        var runOriginal = !_disableAddToRecentServersList;
         _disableAddToRecentServersList = false;
+        return runOriginal;
     }
 }

@@ -123,7 +123,7 @@ internal static class Logo
         if (!FejdStartup.instance)
             return;
 
-        Info($"Set logo");
+        Info("Set logo");
 
         // The path lookups below expect these children under the main menu; Find on "Logo/LOGO"
         // has no null check.
